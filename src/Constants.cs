@@ -7,6 +7,10 @@ public enum ePopupMenu
     POPUP_BESTSCORE,
     POPUP_HOWTOPLAY,
     POPUP_WEBLINK,
+    POPUP_NTF_INVITE_MSG,
+    POPUP_NTF_INVITE_DECLINE_MSG,
+    POPUP_NTF_ROOM_GAME,
+    POPUP_NTF_LEAVEROOM,
 }
 
 public enum eMenuState
@@ -15,6 +19,98 @@ public enum eMenuState
 	MENU_MAIN,
 	MENU_GAME,
 	MENU_END,
+}
+
+public enum eGameState
+{
+	NONE,
+	GAME_READY,
+	GAME_PAUSE,
+	GAME_PLAY,
+	GAME_RESULT,
+}
+
+public enum eGameLevel
+{
+	NONE,
+	GAME_EASY,
+	GAME_NORMAL,
+	GAME_HELL,
+	GAME_INFERNO,
+	GAME_MUTIPLAY,
+}
+
+public enum eGameType
+{
+	GAME_SINGLE,
+	GAME_MULTIPLAY,
+	GAME_SINGLE_MODE = GAME_SINGLE,
+}
+
+public enum ePipeLevel
+{
+	NONE,
+	PIPE_LEVEL_NORMAL,
+	PIPE_LEVEL_MOVE,
+	PIPE_LEVEL_TWO_MOVE,
+}
+
+public enum eNetState
+{
+	NET_NONE,
+	NET_WAITTING,
+	NET_CONNECT,
+	NET_JOIN_GAME,
+	NET_ROOM,
+	NET_READY,
+	NET_START,
+	NET_RESULT,
+	NET_REGAME,
+}
+
+public enum eBirdState
+{
+	BIRD_IDLE,
+	BIRD_JUMP_START,
+	BIRD_JUMP,
+	BIRD_JUMP_FINISH,
+	BIRD_DIE,
+}
+
+public enum eSkySkin
+{
+	SKY_MORNING,
+	SKY_AFTERNOON,
+	SKY_NIGHT,
+}
+
+public enum ePipeSkin
+{
+	PIPE,
+	PIPE_TWO,
+	PIPE_THREE,
+	WOOD_NORMAL,
+	WOOD_TWO,
+	WOOD_THREE,
+	PIPE_ONE = PIPE,
+}
+
+public enum eGroundSkin
+{
+	GROUND_NORMAL,
+	GROUND_HARD,
+}
+
+public enum ePacketType
+{
+	PLAYER_JOIN		= eMessage.MSG_GAME_JOIN,
+	PLAYER_READY	= eMessage.MSG_GAME_READY,
+	GAMESTART		= eMessage.MSG_GAME_START,
+	PLAYER_POSITION	= eMessage.MSG_GAME_INFO,
+	PIPE			= eMessage.MSG_GAME_PIPE_INFO,
+	GAMERESULT		= eMessage.MSG_GAME_RESULT,
+	REGAME			= eMessage.MSG_GAME_REGAME,
+	ROOM_START_GAME	= eMessage.MSG_GAME_ROOM,
 }
 
 public class eBirdSkin
