@@ -433,6 +433,7 @@ public class GameManager : MonoBehaviour {
             }
         }
        
+        SaveScore();
 
         // 게임 점수 안보이기
         myScoreMgr.isVisibleFalse();
@@ -452,6 +453,11 @@ public class GameManager : MonoBehaviour {
 
         // 게임 결과 타이틀이 나온 이후 1.2초 후 스코어가 나타난다
         yield return new WaitForSeconds(1.2f);
+        if (myGui != null)
+        {
+            myGui.resultMultiMenu.setupPlayer(RoomConnector.Instance.gameInfoList);
+            myGui.resultMultiMenu.showAll();
+        }
         
         // 게임 점수 안보이기
         myScoreMgr.isVisibleFalse();
