@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The game as the example joins it: each test starts from a fresh scene and its own PlayerPrefs file.
+public class GameTests
+{
+	private GUIMgr gui;
+
+	private GUIMgr Scene(string prefs = null)
+	{
+		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs ?? Path.GetTempFileName());
+		gui = Program.BuildScene();
+		Engine.Frame(false);
+		return gui;
+	}
+
+	private static string Digit(GameObject manager, int order)
+	{
+		ScoreMgr score = manager.GetComponent<ScoreMgr>();
+		GameObject digit = new GameObject[] { score.order_0, score.order_1, score.order_2, score.order_3 }[order];
+		return digit.activeInHierarchy ? digit.GetComponent<UISprite>().spriteName : "-";
+	}
+
+	// Starts a round at a level and flies it until the score is reached, tapping whenever the bird
+	// falls below the middle of the next opening.
+	private void Fly(eGameLevel level, int score)
+	{
+		gui.OnPlay((int)level);
+		Engine.Frame(false);
+		Engine.Frame(true);
+		Transform bird = gui.gameManager.myBird.transform;
+		for (int frame = 0; frame < 6000 && gui.gameManager.GetScore() < score; frame++)
+		{
+			float target = 10f;
+			float nearest = float.MaxValue;
+			foreach (Pipe pipe in UnityEngine.Object.FindObjectsOfType<Pipe>())
+			{
+				float x = pipe.transform.localPosition.x;
+				if (x > -4.5f && x < nearest)
+				{
+					nearest = x;
+					target = pipe.transform.localPosition.y + pipe.coin.transform.localPosition.y;
+				}
+			}
+			Assert.Equal(eGameState.GAME_PLAY, Constants.gameState);
+			Engine.Frame(bird.localPosition.y < target - 1.6f && bird.GetComponent<Rigidbody>().velocity.y <= 0f);
+		}
+	}
+
+	// No more taps: the bird falls, and the result shows.
+	private static void Crash()
+	{
+		for (int frame = 0; frame < 600 && Constants.gameState != eGameState.GAME_RESULT; frame++) Engine.Frame(false);
+		Assert.Equal(eGameState.GAME_RESULT, Constants.gameState);
+		for (int frame = 0; frame < 120; frame++) Engine.Frame(false);
+	}
+
+	[Fact]
+	public void SingleRoundShowsTheResultAndKeepsTheBest()
+	{
+		Scene();
+		Fly(eGameLevel.GAME_NORMAL, 3);
+		Assert.Equal("Count_3", Digit(gui.gameManager.scoreManager, 0));
+		Crash();
+		GameObject best = gui.gameManager.bestScoreManager;
+		Assert.Equal("Count_3", Digit(gui.gameManager.resultScoreManager, 0));
+		Assert.Equal("Count_3", Digit(best, 0));
+		Assert.True(best.GetComponent<NewImage>().sprite.gameObject.activeInHierarchy);
+		Assert.False(gui.gameManager.medalManager.GetComponent<MedalMgr>().medal.activeInHierarchy);
+		Assert.Equal(3, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_BESTSCORE_KEY, 0));
+
+		Fly(eGameLevel.GAME_NORMAL, 0);
+		Crash();
+		Assert.Equal("Count_0", Digit(gui.gameManager.resultScoreManager, 0));
+		Assert.Equal("Count_3", Digit(best, 0));
+		Assert.False(best.GetComponent<NewImage>().sprite.gameObject.activeInHierarchy);
+		Assert.Equal(3, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_BESTSCORE_KEY, 0));
+	}
+
+	[Fact]
+	public void ALevelKeepsItsBestUnderItsOwnKey()
+	{
+		Scene();
+		Fly(eGameLevel.GAME_HELL, 1);
+		Crash();
+		Assert.Equal(1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_HELL_BESTSCORE_KEY, -1));
+		Assert.Equal(-1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_BESTSCORE_KEY, -1));
+		Assert.Equal(-1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_EASY_BESTSCORE_KEY, -1));
+		Assert.Equal(-1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_INFERNO_BESTSCORE_KEY, -1));
+	}
+
+	[Fact]
+	public void CoinsAreCountedSavedWithANewBestAndReadBack()
+	{
+		string prefs = Path.GetTempFileName();
+		Constants.coinCount = 0;
+		Scene(prefs);
+		// At normal the first pipe of eight carries the coin.
+		Fly(eGameLevel.GAME_NORMAL, 1);
+		Assert.Equal(1, Constants.coinCount);
+		Assert.Equal("Count_1", Digit(gui.gameManager.coinScoreManager, 0));
+		Crash();
+		int saved = PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_COIN_KEY, 0);
+		Assert.True(saved >= 1);
+
+		Constants.coinCount = 0;
+		Scene(prefs);
+		Assert.Equal(saved, Constants.coinCount);
+		Assert.Equal("Count_" + saved, Digit(gui.gameManager.coinScoreManager, 0));
+	}
+
+	[Fact]
+	public void BackgroundLoopsAndStandsStillOnTheResult()
+	{
+		Scene();
+		Transform ground = gui.gameManager.ground_1.transform;
+		Transform menuBird = UnityEngine.Object.FindObjectsOfType<UIBird>()[0].transform;
+		Quaternion turned = menuBird.localRotation;
+		float before = ground.localPosition.x;
+		bool looped = false;
+		for (int frame = 0; frame < 400; frame++)
+		{
+			Engine.Frame(false);
+			looped |= ground.localPosition.x > before;
+			before = ground.localPosition.x;
+		}
+		Assert.True(looped);
+		Assert.NotEqual(turned.z, menuBird.localRotation.z);
+
+		Fly(eGameLevel.GAME_EASY, 0);
+		Crash();
+		Transform[] strips = { ground, gui.gameManager.sky_1.transform, gui.gameManager.weed_1.transform, gui.gameManager.mountain_1.transform };
+		List<float> stopped = new List<float>();
+		foreach (Transform strip in strips) stopped.Add(strip.localPosition.x);
+		for (int frame = 0; frame < 60; frame++) Engine.Frame(false);
+		for (int i = 0; i < strips.Length; i++) Assert.Equal(stopped[i], strips[i].localPosition.x);
+	}
+}
