@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -139,5 +140,136 @@ public class GameTests
 		foreach (Transform strip in strips) stopped.Add(strip.localPosition.x);
 		for (int frame = 0; frame < 60; frame++) Engine.Frame(false);
 		for (int i = 0; i < strips.Length; i++) Assert.Equal(stopped[i], strips[i].localPosition.x);
+	}
+
+	[Fact]
+	public void ScoreDigitsShowEachOrderAndCapAt9999()
+	{
+		GameObject manager = Scene().gameManager.scoreManager;
+		ScoreMgr score = manager.GetComponent<ScoreMgr>();
+		int[] values = { 7, 42, 4721, 10000, -1 };
+		string[] shown = { "7---", "24--", "1274", "9999", "9999" };
+		for (int i = 0; i < values.Length; i++)
+		{
+			score.OnScoreUpdate(values[i]);
+			string digits = string.Empty;
+			for (int order = 0; order < 4; order++) digits += Digit(manager, order).Replace("Count_", string.Empty);
+			Assert.Equal(shown[i], digits);
+		}
+	}
+
+	[Fact]
+	public void MedalsStartAt10_50And100()
+	{
+		MedalMgr medals = Scene().gameManager.medalManager.GetComponent<MedalMgr>();
+		medals.OnMedal(9);
+		Assert.False(medals.medal.activeInHierarchy);
+		int[] scores = { 10, 49, 50, 100 };
+		string[] shown = { "MedalBronze", "MedalBronze", "MedalSilver", "MedalGold" };
+		for (int i = 0; i < scores.Length; i++)
+		{
+			medals.OnMedal(scores[i]);
+			Assert.True(medals.medal.activeInHierarchy);
+			Assert.Equal(shown[i], medals.medal.GetComponent<UISprite>().spriteName);
+		}
+	}
+
+	[Fact]
+	public void CreatePipeMakesGroupsAndMovingPipesAtTheirCounts()
+	{
+		GameManager game = Scene().gameManager;
+		gui.OnPlay((int)eGameLevel.GAME_NORMAL);
+		game.createPipeCount = 25;
+		game.CreatePipe();
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Pipes>());
+		game.createPipeCount = 48;
+		game.CreatePipe();
+		Assert.Equal(ePipeLevel.PIPE_LEVEL_NORMAL, Constants.isPipeMoving);
+		game.CreatePipe();
+		Assert.Equal(ePipeLevel.PIPE_LEVEL_MOVE, Constants.isPipeMoving);
+
+		// In a match no group is made, and pipes move from the 25th, both ways.
+		Constants.gameType = eGameType.GAME_MULTIPLAY;
+		game.InitGame();
+		game.createPipeCount = 23;
+		game.CreatePipe();
+		Assert.Equal(ePipeLevel.PIPE_LEVEL_NORMAL, Constants.isPipeMoving);
+		game.CreatePipe();
+		Assert.Equal(ePipeLevel.PIPE_LEVEL_TWO_MOVE, Constants.isPipeMoving);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Pipes>());
+	}
+
+	[Fact]
+	public void MapTextGivesBackTheSameShuffledIds()
+	{
+		Constants.MakeMap();
+		List<int> made = new List<int>(Constants.mapList);
+		Constants.isHost = true;
+		Constants.setupMap(Constants.multiPlayMap);
+		Assert.False(Constants.isHost);
+		Assert.Equal(made, Constants.mapList);
+		Assert.Equal(35, made.Count);
+		for (int id = 0; id <= 6; id++) Assert.Equal(5, made.FindAll(n => n == id).Count);
+	}
+
+	[Fact]
+	public void PositionPacketFillsThePlayerInfo()
+	{
+		PlayerGameInfo info = new PlayerGameInfo();
+		info.ToInfoClass("4|p2|Bob|12|False|3.5|7.25");
+		Assert.Equal("p2", info.Id);
+		Assert.Equal("Bob", info.name);
+		Assert.Equal(12, info.point);
+		Assert.False(info.live);
+		Assert.Equal(3.5f, info.touchGameTime);
+		Assert.Equal(7.25f, info.currentY);
+	}
+
+	[Fact]
+	public void JoinPacketElectsTheHigherMapIdAsHost()
+	{
+		RoomConnector room = RoomConnector.Instance;
+		Constants.MakeMap();
+		Constants.randMapId = 500;
+		room.OnRealTimeMessageReceived(true, "peer", Encoding.UTF8.GetBytes("1|2|400|0.1.2"));
+		Assert.True(Constants.isHost);
+
+		room.OnRealTimeMessageReceived(true, "peer", Encoding.UTF8.GetBytes("1|3|600|6.5.4"));
+		Assert.False(Constants.isHost);
+		Assert.Equal(new List<int> { 6, 5, 4 }, Constants.mapList);
+		Assert.Equal(3, Constants.multiOtherBirdSkin);
+
+		// A join of fewer than four parts is ignored.
+		room.OnRealTimeMessageReceived(true, "peer", Encoding.UTF8.GetBytes("1|1|700"));
+		Assert.Equal(3, Constants.multiOtherBirdSkin);
+
+		// Equal ids elect nobody: the room is left.
+		Constants.currentNetState = eNetState.NET_JOIN_GAME;
+		Constants.randMapId = 600;
+		room.OnRealTimeMessageReceived(true, "peer", Encoding.UTF8.GetBytes("1|2|600|0.1"));
+		Assert.Equal(eNetState.NET_NONE, Constants.currentNetState);
+	}
+
+	[Fact]
+	public void BoardsOrderPlayersByScoreWithMe()
+	{
+		Scene();
+		PlayerGameInfo me = new PlayerGameInfo();
+		me.isMe = true;
+		me.point = 2;
+		PlayerGameInfo other = new PlayerGameInfo();
+		other.name = "Bob";
+		other.point = 5;
+		List<PlayerGameInfo> players = new List<PlayerGameInfo> { me, other };
+		MultiResultMgr board = gui.resultMultiMenu;
+		board.setTitle(false);
+		board.setupPlayer(players);
+		Assert.Equal(new string[] { "Bob", "ME", "5", "2", "lose" }, new string[] { board.Name_1.text, board.Name_2.text, board.Score_1.text, board.Score_2.text, board.Title.spriteName });
+		gui.roomPopup.setupPlayer(new List<PlayerGameInfo> { me, other });
+		Assert.Equal(new string[] { "Bob", "ME" }, new string[] { gui.roomPopup.Name_1.text, gui.roomPopup.Name_2.text });
+
+		me.point = 9;
+		board.setupPlayer(players);
+		Assert.Equal(new string[] { "ME", "Bob", "9", "5", "win" }, new string[] { board.Name_1.text, board.Name_2.text, board.Score_1.text, board.Score_2.text, board.Title.spriteName });
 	}
 }
