@@ -31,7 +31,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
 		public readonly string ParticipantId;
 		public readonly string DisplayName;
-		public ParticipantStatus Status = ParticipantStatus.Joined;
+		public readonly ParticipantStatus Status = ParticipantStatus.Joined;
 
 		public Participant(string participantId, string displayName)
 		{
@@ -301,7 +301,11 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 					RealTimeMultiplayerListener listener;
 					lock (mLock)
 					{
-						if (mWaiting != waiting) return;
+						if (mWaiting != waiting)
+						{
+							connection.Close();
+							return;
+						}
 						mWaiting = null;
 						listener = mListener;
 					}
@@ -385,7 +389,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 		// The queue is run by an object of the current scene; a new scene gets a new one.
 		private void EnsureMainThread()
 		{
-			if (mMainThread != null && !mMainThread.destroyed) return;
+			if (mMainThread != null && !mMainThread.gameObject.destroyed) return;
 			mMainThread = new GameObject("PlayGamesPlatform").AddComponent<MainThread>();
 			mMainThread.client = this;
 		}

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public const float fixedDeltaTime = 0.02f;
+		private const float fixedDeltaTime = 0.02f;
 		private static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -21,7 +21,7 @@ namespace UnityEngine
 		private static float fixedTime;
 		private static int frame;
 
-		public static float time { get; private set; }
+		internal static float time { get; private set; }
 
 		private class Routine
 		{
@@ -81,7 +81,7 @@ namespace UnityEngine
 			SendAll("Update");
 			foreach (Routine routine in routines.ToArray())
 			{
-				if (routine.owner.destroyed || !routine.owner.gameObject.live) routines.Remove(routine);
+				if (!routine.owner.gameObject.live) routines.Remove(routine);
 				else if (routine.frame < frame && routine.resumeTime <= time) Advance(routine);
 			}
 			SendAll("LateUpdate");

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Object
 	{
 		private string mName;
-		internal bool destroyed;
 
 		public virtual string name
 		{
@@ -43,6 +42,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf = true;
 		internal bool isPrefab;
+		internal bool destroyed;
 
 		public GameObject(string name)
 		{
@@ -118,7 +118,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
 		}
 
 		public T GetComponent<T>() where T : Component
