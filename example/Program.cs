@@ -20,6 +20,9 @@ public static class Program
 	{
 		GUIMgr gui = BuildScene();
 		AudioSource.output = source => Console.WriteLine("sound " + source.clip.name);
+		// The scene starts before any input, as a loaded scene does.
+		Engine.Frame(false);
+		Report();
 		bool tap = false;
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -43,10 +46,10 @@ public static class Program
 					Report();
 				}
 			}
-			else if (words[0] == "click" && words.Length > 1 && typeof(GUIMgr).GetMethod(words[1]) != null)
+			else if (words[0] == "click" && words.Length > 1 && Handler(words) != null)
 			{
 				object[] number = words.Length > 2 ? new object[] { int.Parse(words[2]) } : null;
-				typeof(GUIMgr).GetMethod(words[1]).Invoke(gui, number);
+				Handler(words).Invoke(gui, number);
 				Report();
 			}
 			else
@@ -54,6 +57,13 @@ public static class Program
 				Console.WriteLine("? " + line);
 			}
 		}
+	}
+
+	// The public method of GUIMgr that a click names, when it takes the numbers given.
+	private static MethodInfo Handler(string[] words)
+	{
+		MethodInfo handler = typeof(GUIMgr).GetMethod(words[1]);
+		return handler != null && handler.GetParameters().Length == words.Length - 2 ? handler : null;
 	}
 
 	// A line for each change: game, net and popup state, then each active sprite, label and texture.

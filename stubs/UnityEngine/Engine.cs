@@ -65,7 +65,7 @@ namespace UnityEngine
 			}
 			foreach (Component component in Live())
 			{
-				if (!component.started && component.gameObject.live)
+				if (component.awoken && !component.started && component.gameObject.live)
 				{
 					component.started = true;
 					Send(component, "Start");
@@ -93,13 +93,9 @@ namespace UnityEngine
 		internal static T[] Find<T>() where T : Component
 		{
 			List<T> found = new List<T>();
-			foreach (GameObject obj in objects)
+			foreach (Component component in Live())
 			{
-				if (!obj.live) continue;
-				foreach (Component component in obj.components)
-				{
-					if (component is T) found.Add((T)component);
-				}
+				if (component is T) found.Add((T)component);
 			}
 			return found.ToArray();
 		}
