@@ -112,6 +112,8 @@ public static class Program
 		game.ground_1 = Strip<Ground>("Ground_1");
 		game.ground_2 = Strip<Ground>("Ground_2");
 		foreach (Ground ground in new Ground[] { game.ground_1, game.ground_2 }) Box(ground.gameObject, "Ground", Vector3.zero, new Vector3(17.1f, 3f, 1f));
+		game.ground_1.transform.localPosition = new Vector3(0f, 0.1f, 0f);
+		game.ground_2.transform.localPosition = new Vector3(17.1f, 0.1f, 0f);
 		game.sky_1 = Strip<Sky>("Sky_1");
 		game.sky_2 = Strip<Sky>("Sky_2");
 		game.weed_1 = Strip<Weed>("Weed_1");
