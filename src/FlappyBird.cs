@@ -74,7 +74,7 @@ public class FlappyBird : MonoBehaviour {
 	void Init() {
 		myRigidbody.useGravity = false;
 		myTransform.localPosition = new Vector3(BIRD_START_POS_X, 10.4f, 0f);
-		currentBirdSkin = 0;
+		ChangeSkin(0);
 		currentBirdState = eBirdState.BIRD_IDLE;
 		Constants.birdMgrSubState = 0;
 		currentRotateValue = 0.0f;

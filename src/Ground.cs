@@ -112,13 +112,13 @@ public class Ground : MonoBehaviour {
         switch(skin)
         {
             case eGroundSkin.GROUND_NORMAL:
-                // Only the cached field changes; the material is not assigned here.
                 myMainTexture = Resources.Load("Sprite/ground_2") as Texture;
                 break;
             case eGroundSkin.GROUND_HARD:
                 myMainTexture = Resources.Load("Sprite/ground_2") as Texture;
                 break;
         }
+        transform.renderer.material.mainTexture = myMainTexture;
     }
 
    

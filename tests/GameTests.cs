@@ -133,6 +133,15 @@ public class GameTests
 		Assert.True(looped);
 		Assert.NotEqual(turned.z, menuBird.localRotation.z);
 
+		// Back on the menu the bird is skin 0 again, and shows it; a ground skin shows too.
+		FlappyBird bird = gui.gameManager.myBird;
+		bird.ChangeSkin(2);
+		gui.gameManager.SetGameState(eGameState.GAME_READY);
+		Engine.Frame(false);
+		Assert.Equal("Sprite/Bird_1", bird.birdBody.renderer.material.mainTexture.name);
+		gui.gameManager.ground_1.ChangeSkin(eGroundSkin.GROUND_HARD);
+		Assert.Equal("Sprite/ground_2", ground.renderer.material.mainTexture.name);
+
 		Fly(eGameLevel.GAME_EASY, 0);
 		Crash();
 		Transform[] strips = { ground, gui.gameManager.sky_1.transform, gui.gameManager.weed_1.transform, gui.gameManager.mountain_1.transform };
