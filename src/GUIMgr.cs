@@ -17,7 +17,7 @@ public class GUIMgr : MonoBehaviour
 	{
 		gameManager.setDelegate(this);
 		RoomConnector.Instance.setDelegate(gameManager, this);
-		// GameManager.SaveScore keeps the coins with a new best.
+		// GameManager.SaveScore keeps the coins after each round.
 		Constants.coinCount = PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_COIN_KEY, 0);
 	}
 

@@ -927,10 +927,9 @@ public class GameManager : MonoBehaviour {
                 PlayerPrefs.SetInt("bestScore", bestScore); // 점수 저장
             }
             
-            // Coins are saved only together with a new record.
-            PlayerPrefs.SetInt("coinCount", Constants.coinCount);
             bestScoreManager.GetComponent<NewImage>().SetVisible(true);
         }
+        PlayerPrefs.SetInt("coinCount", Constants.coinCount);
     }
 
     public ePipeSkin GetPipeSkin()

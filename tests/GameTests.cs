@@ -96,7 +96,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void CoinsAreCountedSavedWithANewBestAndReadBack()
+	public void CoinsAreCountedSavedAndReadBack()
 	{
 		string prefs = Path.GetTempFileName();
 		Constants.coinCount = 0;
@@ -106,8 +106,13 @@ public class GameTests
 		Assert.Equal(1, Constants.coinCount);
 		Assert.Equal("Count_1", Digit(gui.gameManager.coinScoreManager, 0));
 		Crash();
+		Assert.Equal(1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_COIN_KEY, 0));
+
+		// A round without a new best keeps its coins too.
+		Fly(eGameLevel.GAME_NORMAL, 1);
+		Crash();
 		int saved = PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_COIN_KEY, 0);
-		Assert.True(saved >= 1);
+		Assert.Equal(2, saved);
 
 		Constants.coinCount = 0;
 		Scene(prefs);
