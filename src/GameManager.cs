@@ -665,9 +665,8 @@ public class GameManager : MonoBehaviour {
             // 기둥 움직임 조정
             int movePipeRate = UnityEngine.Random.Range(0, 11);
 
-            // The first pipe at the exact count 50 always moves; no single-pipe branch checks for
-            // 25, so when the start is 25 the pipes up to 49 fall to the final branch.
-            if (createPipeCount == 50)
+            // The first pipe at the exact start count always moves.
+            if (createPipeCount == movePipeStartCount)
             {
                 Constants.isPipeMoving = ePipeLevel.PIPE_LEVEL_MOVE;
                 // Multiplayer always raises single-move pipes to the two-way level.
@@ -678,7 +677,7 @@ public class GameManager : MonoBehaviour {
                 
 
             }
-            else if (createPipeCount > 50 && createPipeCount < 100)
+            else if (createPipeCount > movePipeStartCount && createPipeCount < 100)
             {
                 if (movePipeRate <= 3)
                 {

@@ -210,6 +210,14 @@ public class GameTests
 		Assert.Equal(ePipeLevel.PIPE_LEVEL_NORMAL, Constants.isPipeMoving);
 		game.CreatePipe();
 		Assert.Equal(ePipeLevel.PIPE_LEVEL_TWO_MOVE, Constants.isPipeMoving);
+		// After the 25th they move only now and then, as from the 51st alone.
+		bool still = false;
+		for (int count = 26; count < 50; count++)
+		{
+			game.CreatePipe();
+			still |= Constants.isPipeMoving == ePipeLevel.PIPE_LEVEL_NORMAL;
+		}
+		Assert.True(still);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Pipes>());
 	}
 
