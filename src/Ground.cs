@@ -91,16 +91,15 @@ public class Ground : MonoBehaviour {
                         return;
                     }
                     currentTime = currentTime + Time.deltaTime;
-                    // It moves a fixed step each tick, so the speed depends on frame rate whenever
-                    // frames are slower than 0.01 s.
-                    if (currentTime >= GROUND_MOVE_TIME)
+                    // One step every 0.01 s, with the leftover time carried, whatever the frame rate.
+                    while (currentTime >= GROUND_MOVE_TIME)
                     {
                         transform.localPosition = transform.localPosition + Vector3.left * groundMovePosX;
-                        currentTime = 0;
+                        currentTime -= GROUND_MOVE_TIME;
                     }
                     if (transform.localPosition.x <= GROUND_END_POS)
                     {
-                        transform.localPosition = new Vector3(GROUND_START_POS, BASE_Y, BASE_Z);
+                        transform.localPosition += Vector3.right * (GROUND_START_POS - GROUND_END_POS);
                     }
                     break;
             }

@@ -78,18 +78,17 @@ public class Mountain : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// This moves at most one step per frame, so the speed depends on frame rate.
-				// Example: at 60 fps each frame is 0.0167 s, which passes 0.01, so the strip moves
-				// 0.02 per frame, or 1.2 units per second.
-				if(currentTime >= GROUND_MOVE_TIME) {
+				// One step every 0.01 s, with the leftover time carried, so the speed is the same at
+				// any frame rate: 0.02 a step is 2 units per second.
+				while(currentTime >= GROUND_MOVE_TIME) {
 					transform.localPosition += Vector3.left * groundMovePosX;
-					currentTime = 0;
+					currentTime -= GROUND_MOVE_TIME;
 				}
 				
-				// The strip snaps to 20 without carrying over the overshoot, so the gap between
-				// the two strips can drift by part of a step on each loop.
+				// The strip wraps by the length of the pair, keeping the overshoot, so the gap
+				// between the two strips stays the same.
 				if(transform.localPosition.x <= GROUND_END_POS) {
-					transform.localPosition = new Vector3(GROUND_START_POS, BASE_Y, BASE_Z);
+					transform.localPosition += Vector3.right * (GROUND_START_POS - GROUND_END_POS);
 				}
 				break;
 			}

@@ -209,9 +209,8 @@ public class Pipe : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// There is one step per frame at most, so speed depends on frame rate, the same as
-				// in Mountain.
-				if(currentTime >= PIPE_MOVE_TIME) {
+				// One step every 0.01 s, with the leftover time carried, the same as in Mountain.
+				while(currentTime >= PIPE_MOVE_TIME) {
 					myTransform.localPosition += Vector3.left * pipeMovePosX;
 			
 					// 상하 무브 시 조정
@@ -242,7 +241,7 @@ public class Pipe : MonoBehaviour
 						}
 					}
 				
-					currentTime = 0;
+					currentTime -= PIPE_MOVE_TIME;
 				}
 				
 				if(myTransform.localPosition.x <= PIPE_END_POS_X) {

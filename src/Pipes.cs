@@ -171,10 +171,10 @@ public class Pipes : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// There is one step per frame at most, so speed depends on frame rate.
-				if(currentTime >= PIPE_MOVE_TIME) {
+				// One step every 0.01 s, with the leftover time carried, whatever the frame rate.
+				while(currentTime >= PIPE_MOVE_TIME) {
 					myTransform.localPosition += Vector3.left * pipeMovePosX;
-					currentTime = 0;
+					currentTime -= PIPE_MOVE_TIME;
 				}
 				
 				if(myTransform.localPosition.x <= PIPE_END_POS_X) {

@@ -101,20 +101,18 @@ public class Sky : MonoBehaviour {
 					}
 
 					currentTime += Time.deltaTime;
-					// Moves a fixed step per tick, not per second, so at most one step a frame;
-					// faster frame rates scroll quicker when the tick is shorter than a frame.
-					if ( currentTime >= GROUND_MOVE_TIME )
+					// One step every tick, with the leftover time carried, whatever the frame rate.
+					while ( currentTime >= GROUND_MOVE_TIME )
 					{
 						transform.localPosition += 
 							Vector3.left * groundMovePosX;
-						currentTime = 0f;
+						currentTime -= GROUND_MOVE_TIME;
 					}
 				
-					// Wraps to the start with no leftover carried, so the pair can drift apart by
-					// up to one step.
+					// Wraps by the length of the pair, keeping the overshoot, so the two stay together.
 					if ( transform.localPosition.x <= GROUND_END_POS )
 					{
-						transform.localPosition = new Vector3(GROUND_START_POS, BASE_Y, BASE_Z);
+						transform.localPosition += Vector3.right * (GROUND_START_POS - GROUND_END_POS);
 					}
 
 				} break;

@@ -100,17 +100,17 @@ public class Weed : MonoBehaviour {
 					}
 					
 					currentTime += Time.deltaTime;
-					if ( currentTime >= GROUND_MOVE_TIME )
+					while ( currentTime >= GROUND_MOVE_TIME )
 					{
 						transform.localPosition += 
 							Vector3.left * groundMovePosX;
-						currentTime = 0f;
+						currentTime -= GROUND_MOVE_TIME;
 					}
 					
-					// Snaps back to GROUND_START_POS without carrying over the overshoot.
+					// Wraps by the length of the pair, keeping the overshoot.
 					if ( transform.localPosition.x <= GROUND_END_POS )
 					{
-						transform.localPosition = new Vector3(GROUND_START_POS, BASE_Y, BASE_Z);
+						transform.localPosition += Vector3.right * (GROUND_START_POS - GROUND_END_POS);
 					}
 					
 				} break;
