@@ -152,9 +152,9 @@ public class FlappyBird : MonoBehaviour {
 			Camera.main.GetComponent<CameraShake>().isShake = true;
 			if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
 				// Message id 4 carries score, whether this is a jump, game time and y. Here the
-				// jump flag is false and time is 0, so the message reports a stop rather than a
-				// jump.
-				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, 0f, myTransform.localPosition.y);
+				// jump flag is false, so the message reports a stop rather than a jump; the game
+				// time marks it as new even when the bird never jumped.
+				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
 			}
 		}
 		myRigidbody.AddForce(Vector3.down * 900.0f);
@@ -173,7 +173,7 @@ public class FlappyBird : MonoBehaviour {
 		myTransform.collider.isTrigger = false;
 		if( MY_BIRD ) {
 			if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
-				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, 0f, myTransform.localPosition.y);
+				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
 			}
 		}
 	}

@@ -51,11 +51,12 @@ public class MatchTests
 	{
 		string meet = "wait 0.2\nclick OnCreateRoom\nwait 2\nclick OnRoomStartGame\nwait 1\ntap\n";
 		string end = "click OnRequestReGame\nwait 1.5\nclick OnLeaveRoom\nwait 0.5\n";
-		// Alice keeps flapping; Bob flaps once when the race starts and falls.
+		// Alice keeps flapping; Bob never flaps and falls.
 		string[] printed = Play(
 			meet + Repeat("wait 0.3\ntap\n", 30) + "wait 3\n" + end,
-			meet + "wait 3.5\ntap\nwait 8.5\n" + end);
-		Assert.Contains("sound win", printed[0]);
+			meet + "wait 12\n" + end);
+		// Alice sees Bob's bird die before she is told she won.
+		Assert.Matches("sound Dead_1[\\s\\S]*sound win", printed[0]);
 		Assert.Contains("sound lose", printed[1]);
 		foreach (string lines in printed)
 		{
