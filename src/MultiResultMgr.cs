@@ -274,7 +274,7 @@ public class MultiResultMgr : MonoBehaviour
     public void setupPlayer(List<PlayerGameInfo> infoList)
     {
         int count = infoList.Count;
-        // List.Sort is not stable, so players with equal scores may come out in either order.
+        // On equal scores the local player comes second, so a tie keeps the race's title.
         infoList.Sort(new Comparison<PlayerGameInfo>(Compare));
 
         for (int i = 0; i < count; i++)
@@ -308,6 +308,7 @@ public class MultiResultMgr : MonoBehaviour
 
     /// <summary>
     /// Sorts by descending score: a higher point value gets a negative result, so it comes first.
+    /// On equal points the local player goes after the other.
     /// </summary>
     public int Compare(PlayerGameInfo x, PlayerGameInfo y)
     {
@@ -318,6 +319,10 @@ public class MultiResultMgr : MonoBehaviour
         if (x.point < y.point)
         {
             return 1;
+        }
+        if (x.isMe != y.isMe)
+        {
+            return x.isMe ? 1 : -1;
         }
 
         return 0;

@@ -301,5 +301,11 @@ public class GameTests
 		me.point = 9;
 		board.setupPlayer(players);
 		Assert.Equal(new string[] { "ME", "Bob", "9", "5", "win" }, new string[] { board.Name_1.text, board.Name_2.text, board.Score_1.text, board.Score_2.text, board.Title.spriteName });
+
+		// A tie keeps the title the race gave.
+		board.setTitle(false);
+		me.point = 5;
+		board.setupPlayer(players);
+		Assert.Equal(new string[] { "Bob", "ME", "lose" }, new string[] { board.Name_1.text, board.Name_2.text, board.Title.spriteName });
 	}
 }
