@@ -579,9 +579,7 @@ public class RoomConnector : RealTimeMultiplayerListener
 	/// <param name="data">Data.</param>
 	public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data) 
 	{
-		// Decoded with Encoding.Default although sends use UTF8; display names outside ASCII may
-		// not match.
-		string msg = System.Text.Encoding.Default.GetString(data);
+		string msg = System.Text.Encoding.UTF8.GetString(data);
 		string[] packet = msg.Split('|');
 		int headerType = -1;
 		
