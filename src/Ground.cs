@@ -12,7 +12,7 @@ public class Ground : MonoBehaviour {
     private float GROUND_END_POS = -17.1f; // 바닥 종료 위치
 
     [SerializeField]
-    private float GROUND_MOVE_TIME = 0.01f; // 바닥 이동 시간
+    private float GROUND_MOVE_TIME = 1f / 60f; // 바닥 이동 시간
 
     [SerializeField]
     private float BASE_X;
@@ -91,7 +91,7 @@ public class Ground : MonoBehaviour {
                         return;
                     }
                     currentTime = currentTime + Time.deltaTime;
-                    // One step every 0.01 s, with the leftover time carried, whatever the frame rate.
+                    // One step every 1/60 s, with the leftover time carried, whatever the frame rate.
                     while (currentTime >= GROUND_MOVE_TIME)
                     {
                         transform.localPosition = transform.localPosition + Vector3.left * groundMovePosX;

@@ -12,7 +12,7 @@ public class Mountain : MonoBehaviour
 	/// </summary>
 	[SerializeField] private float GROUND_START_POS = 20.0f;
 	[SerializeField] private float GROUND_END_POS = -20.0f;
-	[SerializeField] private float GROUND_MOVE_TIME = 0.01f;
+	[SerializeField] private float GROUND_MOVE_TIME = 1f / 60f;
 	
 	private float currentTime;
 	private GameManager myGameMgr;
@@ -78,8 +78,8 @@ public class Mountain : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// One step every 0.01 s, with the leftover time carried, so the speed is the same at
-				// any frame rate: 0.02 a step is 2 units per second.
+				// One step every 1/60 s, with the leftover time carried, so the speed is the same at
+				// any frame rate: 0.02 a step is 1.2 units per second.
 				while(currentTime >= GROUND_MOVE_TIME) {
 					transform.localPosition += Vector3.left * groundMovePosX;
 					currentTime -= GROUND_MOVE_TIME;

@@ -7,7 +7,7 @@ public class Pipe : MonoBehaviour
 {
 	private const float PIPE_START_POS_X = 9.0f;
 	private const float PIPE_END_POS_X = -8.0f;
-	private const float PIPE_MOVE_TIME = 0.01f;
+	private const float PIPE_MOVE_TIME = 1f / 60f;
 	private const float PIPE_SCORE_CUBE_GAP = 9.5f;
 	private const float PIPE_BT_START_POS_Y = -4.0f;
 	private const float PIPE_BT_END_POS_Y = 4.0f;
@@ -209,7 +209,7 @@ public class Pipe : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// One step every 0.01 s, with the leftover time carried, the same as in Mountain.
+				// One step every 1/60 s, with the leftover time carried, the same as in Mountain.
 				while(currentTime >= PIPE_MOVE_TIME) {
 					myTransform.localPosition += Vector3.left * pipeMovePosX;
 			

@@ -11,7 +11,7 @@ public class Pipes : MonoBehaviour
 	private const float PIPE_MOVE_SPEED = 10.0f;
 	private const float PIPE_START_POS_X = 13.0f;
 	private const float PIPE_END_POS_X = -13.0f;
-	private const float PIPE_MOVE_TIME = 0.01f;
+	private const float PIPE_MOVE_TIME = 1f / 60f;
 	private const float ADD_SCORE_POS_X = -3.0f;
 	private const float ADD_PIPE_POS_X = -2.5f;
 	
@@ -171,7 +171,7 @@ public class Pipes : MonoBehaviour
 			
 				currentTime += Time.deltaTime;
 				
-				// One step every 0.01 s, with the leftover time carried, whatever the frame rate.
+				// One step every 1/60 s, with the leftover time carried, whatever the frame rate.
 				while(currentTime >= PIPE_MOVE_TIME) {
 					myTransform.localPosition += Vector3.left * pipeMovePosX;
 					currentTime -= PIPE_MOVE_TIME;

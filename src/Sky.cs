@@ -14,7 +14,7 @@ public class Sky : MonoBehaviour {
 
 	[SerializeField] private float GROUND_START_POS = 22.5f;
 	[SerializeField] private float GROUND_END_POS = -22.5f;
-	[SerializeField] private float GROUND_MOVE_TIME = 0.01f;
+	[SerializeField] private float GROUND_MOVE_TIME = 1f / 60f;
 	
 	[SerializeField] private float BASE_Y = 11f;
 	[SerializeField] private float BASE_Z = 10f;

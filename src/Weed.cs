@@ -12,7 +12,7 @@ public class Weed : MonoBehaviour {
 
 	[SerializeField] private float GROUND_START_POS = 16f;
 	[SerializeField] private float GROUND_END_POS = -16f;
-	[SerializeField] private float GROUND_MOVE_TIME = 0.01f;
+	[SerializeField] private float GROUND_MOVE_TIME = 1f / 60f;
 	[SerializeField] private float BASE_X = 0f;
 	[SerializeField] private float BASE_Y = 1f;
 	[SerializeField] private float BASE_Z = 0f;

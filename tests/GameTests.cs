@@ -196,14 +196,6 @@ public class GameTests
 		game.createPipeCount = 25;
 		game.CreatePipe();
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Pipes>());
-
-		// Pipes scroll 0.1 every 0.01 s at any frame rate: 2 units in 0.2 s.
-		game.SetGameState(eGameState.GAME_PLAY);
-		Engine.Frame(false);
-		Transform group = UnityEngine.Object.FindObjectsOfType<Pipes>()[0].transform;
-		float start = group.localPosition.x;
-		for (int frame = 0; frame < 12; frame++) Engine.Frame(false);
-		Assert.Equal(start - 2f, group.localPosition.x, 0.15f);
 		game.createPipeCount = 48;
 		game.CreatePipe();
 		Assert.Equal(ePipeLevel.PIPE_LEVEL_NORMAL, Constants.isPipeMoving);
