@@ -419,6 +419,7 @@ public class FlappyBird : MonoBehaviour {
 			if(myGameMgr != null) {
 				OnPlaySound(BirdSound.COIN);
 				myGameMgr.AddCoin();
+				other.gameObject.SetActive(false);
 			}
 		}
     }

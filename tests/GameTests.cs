@@ -105,6 +105,9 @@ public class GameTests
 		Fly(eGameLevel.GAME_NORMAL, 1);
 		Assert.Equal(1, Constants.coinCount);
 		Assert.Equal("Count_1", Digit(gui.gameManager.coinScoreManager, 0));
+		// The collected coin is gone, so flying back into it counts nothing.
+		float birdX = gui.gameManager.myBird.transform.localPosition.x;
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Pipe>(), pipe => pipe.transform.localPosition.x < birdX && pipe.coin.activeInHierarchy);
 		Crash();
 		Assert.Equal(1, PlayerPrefs.GetInt(Constants.USER_LOCAL_DATA_COIN_KEY, 0));
 
