@@ -44,7 +44,6 @@ public enum eGameType
 {
 	GAME_SINGLE,
 	GAME_MULTIPLAY,
-	GAME_SINGLE_MODE = GAME_SINGLE,
 }
 
 public enum ePipeLevel
@@ -92,7 +91,6 @@ public enum ePipeSkin
 	WOOD_NORMAL,
 	WOOD_TWO,
 	WOOD_THREE,
-	PIPE_ONE = PIPE,
 }
 
 public enum eGroundSkin

@@ -74,7 +74,7 @@ public class Mountain : MonoBehaviour
 			case eGameState.GAME_RESULT:
 				// In single mode the hills freeze on the result screen. In multiplayer they keep
 				// scrolling.
-				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE_MODE)	return;
+				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE)	return;
 			
 				currentTime += Time.deltaTime;
 				

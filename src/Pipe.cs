@@ -78,7 +78,7 @@ public class Pipe : MonoBehaviour
 		float calcPos = PIPE_BT_START_POS_Y;
 		int movePos = 0;
 		
-		if(Constants.gameType == eGameType.GAME_SINGLE_MODE) {
+		if(Constants.gameType == eGameType.GAME_SINGLE) {
 			if(Constants.gameLevel == eGameLevel.GAME_EASY) {
 				pipeGap = 21.0f;
 				pipeMovePosX = 0.1f;
@@ -205,7 +205,7 @@ public class Pipe : MonoBehaviour
 			switch(Constants.gameState) {
 			case eGameState.GAME_PLAY:
 			case eGameState.GAME_RESULT:
-				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE_MODE) return;
+				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE) return;
 			
 				currentTime += Time.deltaTime;
 				
@@ -277,7 +277,7 @@ public class Pipe : MonoBehaviour
 				}
 				
 				// 싱글 모드일 때만 생성
-				if(Constants.gameType == eGameType.GAME_SINGLE_MODE) {
+				if(Constants.gameType == eGameType.GAME_SINGLE) {
 					// Each pipe spawns exactly one successor, so the stream continues from pipe to
 					// pipe.
 					if(isCreate == false) {

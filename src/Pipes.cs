@@ -128,7 +128,7 @@ public class Pipes : MonoBehaviour
 		isCreate = false;
 		
 		// 종류별로 텍스쳐 적용
-		if(myGameMgr.GetPipeSkin() == ePipeSkin.PIPE_ONE) {
+		if(myGameMgr.GetPipeSkin() == ePipeSkin.PIPE) {
 			topBodyTransform.renderer.material.mainTexture = Resources.Load(texturePath_1) as Texture;
 			bottomBodyTransform.renderer.material.mainTexture = Resources.Load(texturePath_1) as Texture;
 		} else if(myGameMgr.GetPipeSkin() == ePipeSkin.PIPE_TWO) {
@@ -167,7 +167,7 @@ public class Pipes : MonoBehaviour
 			switch(Constants.gameState) {
 			case eGameState.GAME_PLAY:
 			case eGameState.GAME_RESULT:
-				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE_MODE) return;
+				if(Constants.gameState == eGameState.GAME_RESULT && Constants.gameType == eGameType.GAME_SINGLE) return;
 			
 				currentTime += Time.deltaTime;
 				
@@ -207,7 +207,7 @@ public class Pipes : MonoBehaviour
 				}
 				
 				// 싱글 모드일 때만 생성
-				if(Constants.gameType == eGameType.GAME_SINGLE_MODE) {
+				if(Constants.gameType == eGameType.GAME_SINGLE) {
 					if(isCreate == false) {
 						// The spawn trigger at -2.5 comes before the scoring point at -3. That
 						// means the next pair is created just before this one scores.
