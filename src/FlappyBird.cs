@@ -151,10 +151,10 @@ public class FlappyBird : MonoBehaviour {
 			Camera.main.GetComponent<CameraShake>().shake = 0.3f;
 			Camera.main.GetComponent<CameraShake>().isShake = true;
 			if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
-				// Message id 4 carries score, whether this is a jump, game time and y. Here the
+				// PLAYER_POSITION carries score, whether this is a jump, game time and y. Here the
 				// jump flag is false, so the message reports a stop rather than a jump; the game
 				// time marks it as new even when the bird never jumped.
-				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
+				RoomConnector.Instance.SendMessageToAll((int)ePacketType.PLAYER_POSITION, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
 			}
 		}
 		myRigidbody.AddForce(Vector3.down * 900.0f);
@@ -173,7 +173,7 @@ public class FlappyBird : MonoBehaviour {
 		myTransform.collider.isTrigger = false;
 		if( MY_BIRD ) {
 			if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
-				RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
+				RoomConnector.Instance.SendMessageToAll((int)ePacketType.PLAYER_POSITION, myGameMgr.GetScore (), false, gameTime, myTransform.localPosition.y);
 			}
 		}
 	}
@@ -277,7 +277,7 @@ public class FlappyBird : MonoBehaviour {
 						if(Input.anyKeyDown ) {
 							Jump();
 							if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
-								RoomConnector.Instance.SendMessageToAll(4, myGameMgr.GetScore (), true, gameTime, myTransform.localPosition.y);
+								RoomConnector.Instance.SendMessageToAll((int)ePacketType.PLAYER_POSITION, myGameMgr.GetScore (), true, gameTime, myTransform.localPosition.y);
 							}
 						}
 						if( transform.localPosition.y < BIRD_UP_POS_Y) {

@@ -163,7 +163,7 @@ public class GameManager : MonoBehaviour {
         if(Constants.gameType == eGameType.GAME_SINGLE)
         {
             // In multiplayer the first pipe is not made here; pipes arrive through
-            // OnRecvGameMessage type 5 so both players get the same sequence.
+            // OnRecvGameMessage as PIPE messages so both players get the same sequence.
             CreatePipe();
         }
 
@@ -465,12 +465,12 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// type 4 carries the opponent's bird state at gameInfoList[index], type 5 spawns the next
-    /// pipe, and type 6 ends the race.
+    /// PLAYER_POSITION carries the opponent's bird state at gameInfoList[index], PIPE spawns the
+    /// next pipe, and GAMERESULT ends the race.
     /// </summary>
     public void OnRecvGameMessage(int type, int index = 0)
     {
-        if(type == 4)
+        if(type == (int)ePacketType.PLAYER_POSITION)
         {
             PlayerGameInfo game = RoomConnector.Instance.gameInfoList[index];
             if(game != null)
@@ -500,14 +500,14 @@ public class GameManager : MonoBehaviour {
                 }
             }
         }
-        else if (type == 5)
+        else if (type == (int)ePacketType.PIPE)
         {
             CreatePipe();
         }
-        else if (type == 6)
+        else if (type == (int)ePacketType.GAMERESULT)
         {
             bool result = false;
-            // The local player wins on type 6 only if their own bird is still alive.
+            // The local player wins on GAMERESULT only if their own bird is still alive.
             if (myBird.currentBirdState != eBirdState.BIRD_DIE)
             {
                 result = true;
