@@ -74,7 +74,7 @@ public class FlappyBird : MonoBehaviour {
 	void Init() {
 		myRigidbody.useGravity = false;
 		myTransform.localPosition = new Vector3(BIRD_START_POS_X, 10.4f, 0f);
-		ChangeSkin(0);
+		ChangeSkin(eBirdSkin.BIRD_RED);
 		currentBirdState = eBirdState.BIRD_IDLE;
 		Constants.birdMgrSubState = 0;
 		currentRotateValue = 0.0f;
@@ -101,10 +101,10 @@ public class FlappyBird : MonoBehaviour {
 		currentBirdState = eBirdState.BIRD_JUMP_START;
 		OnPlaySound(BirdSound.JUMP);
 		jumpPositionY = transform.localPosition.y;
-		if (currentBirdSkin == 0 || currentBirdSkin == 1) {
+		if (currentBirdSkin == eBirdSkin.BIRD_RED || currentBirdSkin == eBirdSkin.BIRD_BLUE) {
 			RotateForward ();
 		}
-		if (currentBirdSkin == 0) {
+		if (currentBirdSkin == eBirdSkin.BIRD_RED) {
 			myTransform.Rotate (new Vector3 (0f, 0f, -20f));
 		}
 	}
@@ -114,11 +114,11 @@ public class FlappyBird : MonoBehaviour {
 	}
 
 	public void JumpFinish_Update() {
-		if (currentBirdSkin == 2) {
+		if (currentBirdSkin == eBirdSkin.BIRD_ORANGE) {
 			myTransform.Rotate(new Vector3(0f, 5f, 0f));
-		} else if (currentBirdSkin == 3) {
+		} else if (currentBirdSkin == eBirdSkin.BIRD_PURPLE) {
 			myTransform.Rotate(new Vector3(0f, 0f, 5f));
-		} else if (currentBirdSkin == 0) {
+		} else if (currentBirdSkin == eBirdSkin.BIRD_RED) {
 			// Skin 0 tilts downward by 2.5 degrees per frame while it stays at or above the height
 			// where the jump began, capped at 84 degrees. The jump's -20 degree pitch is undone
 			// after 8 frames.
@@ -359,17 +359,17 @@ public class FlappyBird : MonoBehaviour {
 	public void ChangeSkin(int skin)
 	{	
 		currentBirdSkin = skin;
-		if (currentBirdSkin == 1)
+		if (currentBirdSkin == eBirdSkin.BIRD_BLUE)
 		{
 			birdBody.renderer.material.mainTexture = Resources.Load("Sprite/Bird_2") as Texture;
 			myRigidbody.mass = 1;
 		}
-		else if (currentBirdSkin== 2)
+		else if (currentBirdSkin== eBirdSkin.BIRD_ORANGE)
 		{
 			birdBody.renderer.material.mainTexture = Resources.Load("Sprite/Bird_3") as Texture;
 			myRigidbody.mass = 1;
 		}
-		else if (currentBirdSkin == 3)
+		else if (currentBirdSkin == eBirdSkin.BIRD_PURPLE)
 		{
 			birdBody.renderer.material.mainTexture = Resources.Load("Sprite/Bird_4") as Texture;
 			myRigidbody.mass = 1;

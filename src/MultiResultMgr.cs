@@ -130,13 +130,13 @@ public class MultiResultMgr : MonoBehaviour
     {
         // Skin values outside 0 to 3 fall back to red.
         string name = "red";
-		if (skin == 0) {
+		if (skin == eBirdSkin.BIRD_RED) {
 			name = "red";
-		} else if (skin == 1) {
+		} else if (skin == eBirdSkin.BIRD_BLUE) {
 			name = "blue";
-		} else if (skin == 2) {
+		} else if (skin == eBirdSkin.BIRD_ORANGE) {
 			name = "yellow";
-		} else if (skin == 3) {
+		} else if (skin == eBirdSkin.BIRD_PURPLE) {
 			name = "purple";
 		} else {
 			name = "red";

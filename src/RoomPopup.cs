@@ -39,19 +39,19 @@ public class RoomPopup : MonoBehaviour
 	public void setIcon(int index, int skin)
 	{
 		string name = "red";
-		if ( skin == 0 )
+		if ( skin == eBirdSkin.BIRD_RED )
 		{
 			name = "red";
 		}
-		else if ( skin == 1 )
+		else if ( skin == eBirdSkin.BIRD_BLUE )
 		{
 			name = "blue";
 		}
-		else if ( skin == 2 )
+		else if ( skin == eBirdSkin.BIRD_ORANGE )
 		{
 			name = "yellow";
 		}
-		else if ( skin == 3 )
+		else if ( skin == eBirdSkin.BIRD_PURPLE )
 		{
 			name = "purple";
 		}

@@ -17,15 +17,15 @@ public class UIBird : MonoBehaviour
 	public void ChangeSkin( int skin )
 	{
 		// Skin 0 and any unknown value use Bird_1.
-		if ( skin == 1 )
+		if ( skin == eBirdSkin.BIRD_BLUE )
 		{
 			renderer.material.mainTexture = Resources.Load("Sprite/Bird_2") as Texture;
 		}
-		else if ( skin == 2 )
+		else if ( skin == eBirdSkin.BIRD_ORANGE )
 		{
 			renderer.material.mainTexture = Resources.Load("Sprite/Bird_3") as Texture;
 		}
-		else if ( skin == 3 )
+		else if ( skin == eBirdSkin.BIRD_PURPLE )
 		{
 			renderer.material.mainTexture = Resources.Load("Sprite/Bird_4") as Texture;
 		}
