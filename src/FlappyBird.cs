@@ -295,7 +295,7 @@ public class FlappyBird : MonoBehaviour {
 							jumpTime += Time.deltaTime;
 							if (jumpTime >= 0.05f) {
 								jumpTime = 0;
-								setLocalPosition(mJumpList.ToArray()[0]);
+								setLocalPosition(mJumpList[0]);
 								mJumpList.RemoveAt (0);
 								Jump ();
 							}

@@ -532,7 +532,7 @@ public class GameManager : MonoBehaviour {
 
     }
 
-    public System.Collections.IEnumerator WinResult()
+    public IEnumerator WinResult()
     {
         // 게임 결과 타이틀이 나오기전 2초 딜레이
         yield return new WaitForSeconds(2.0f);

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class InviteMsg : MonoBehaviour {
 
-    public InviteMsg()
-    {
-    }
-
     public void Start()
     {
         // Invitations are handed straight to RoomConnector along with the auto-accept flag.

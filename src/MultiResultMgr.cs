@@ -275,7 +275,7 @@ public class MultiResultMgr : MonoBehaviour
     {
         int count = infoList.Count;
         // On equal scores the local player comes second, so a tie keeps the race's title.
-        infoList.Sort(new Comparison<PlayerGameInfo>(Compare));
+        infoList.Sort(Compare);
 
         for (int i = 0; i < count; i++)
         {

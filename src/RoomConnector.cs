@@ -530,7 +530,7 @@ public class RoomConnector : RealTimeMultiplayerListener
 			}
 		
 		
-		byte[] byteMsg = System.Text.Encoding.UTF8.GetBytes(msg);
+		byte[] byteMsg = Encoding.UTF8.GetBytes(msg);
 		// Everything goes reliable, including per-frame positions.
 		PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, byteMsg);
 	}
@@ -579,7 +579,7 @@ public class RoomConnector : RealTimeMultiplayerListener
 	/// <param name="data">Data.</param>
 	public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data) 
 	{
-		string msg = System.Text.Encoding.UTF8.GetString(data);
+		string msg = Encoding.UTF8.GetString(data);
 		string[] packet = msg.Split('|');
 		int headerType = -1;
 		

@@ -24,7 +24,7 @@ public class Sky : MonoBehaviour {
 	
 	void Awake()
 	{
-		myGameMgr = (GameManager)Camera.main.GetComponent(typeof(GameManager));
+		myGameMgr = Camera.main.GetComponent<GameManager>();
 	}
 	
 	void Start ()

@@ -23,7 +23,7 @@ public class Weed : MonoBehaviour {
 	
 	void Awake()
 	{
-		myGameMgr = (GameManager)Camera.main.GetComponent(typeof(GameManager));
+		myGameMgr = Camera.main.GetComponent<GameManager>();
 	}
 	
 	void Start ()
