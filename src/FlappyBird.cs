@@ -23,7 +23,7 @@ public class FlappyBird : MonoBehaviour {
 	private float gameTime = 0.0f;
 	private float resultTime = 0.0f;
 	private float currentRotateValue = 0.0f;
-	private float birdDonwForce = 40.0f;
+	private float birdDownForce = 40.0f;
 	private float birdJumpForce = 780.0f;
 	private float jumpPositionY = 0.0f;
 	private float dieDownSpeed = 25.0f;
@@ -35,7 +35,7 @@ public class FlappyBird : MonoBehaviour {
 	private Quaternion birdBaseRotate = Quaternion.identity;
 	private List<float> mJumpList = new List<float>();
 		
-	private AudioSource levelUpSound;
+	private AudioSource jumpSound;
 	private AudioSource deadSound;
 	private AudioSource coinSound;
 
@@ -48,11 +48,10 @@ public class FlappyBird : MonoBehaviour {
 		AudioSource[] audioSource = myTransform.GetComponentsInChildren<AudioSource>();
 		
 		foreach (AudioSource source in audioSource) {
-			// The jump sound is kept in levelUpSound and played for BirdSound.JUMP. The fields
-			// stay null if no child clip has a matching name, and OnPlaySound null-checks only the
-			// coin sound.
+			// The fields stay null if no child clip has a matching name, and OnPlaySound
+			// null-checks only the coin sound.
 			if( source.clip.name == "Jump_1" ) {
-				levelUpSound = source;
+				jumpSound = source;
 			}
 			if( source.clip.name == "Dead_1" ) {
 				deadSound = source;
@@ -212,24 +211,24 @@ public class FlappyBird : MonoBehaviour {
 					}
 					currentBirdState = eBirdState.BIRD_IDLE;
 					if( Constants.gameLevel == eGameLevel.GAME_EASY ) {
-						birdDonwForce = 42f;
+						birdDownForce = 42f;
 						birdJumpForce = 735f;
 					} else if( Constants.gameLevel == eGameLevel.GAME_NORMAL ) {
-						birdDonwForce = 42f;
+						birdDownForce = 42f;
 						birdJumpForce = 735f;
 					} else if( Constants.gameLevel == eGameLevel.GAME_HELL ) {
-						birdDonwForce = 42f;
+						birdDownForce = 42f;
 						birdJumpForce = 735f;
 					} else if( Constants.gameLevel == eGameLevel.GAME_INFERNO ) {
 						// Only GAME_INFERNO differs. Every other level uses the same fall force
 						// and jump force.
-						birdDonwForce = 55f;
+						birdDownForce = 55f;
 						birdJumpForce = 844f;
 					} else if( Constants.gameLevel == eGameLevel.GAME_MUTIPLAY ) {
-						birdDonwForce = 42f;
+						birdDownForce = 42f;
 						birdJumpForce = 735f;
 					} else {
-						birdDonwForce = 42f;
+						birdDownForce = 42f;
 						birdJumpForce = 735f;
 					}
 					if( Constants.gameType == eGameType.GAME_MULTIPLAY ) {
@@ -343,12 +342,12 @@ public class FlappyBird : MonoBehaviour {
 				}
 			} 
 			if( MY_BIRD ) {
-				myRigidbody.AddForce(Vector3.down * birdDonwForce);
+				myRigidbody.AddForce(Vector3.down * birdDownForce);
 			} else {
 				// The opponent bird gets no downward force for its first 0.5 s of play, holding it
 				// near the start height until its first queued jumps arrive.
 				if( gameTime >= 0.5f ) {
-					myRigidbody.AddForce(Vector3.down * birdDonwForce);
+					myRigidbody.AddForce(Vector3.down * birdDownForce);
 				}
 			}
 			break;
@@ -446,7 +445,7 @@ public class FlappyBird : MonoBehaviour {
 		if( Constants.isSound != 0 ) {
 			switch (id) {
 			case BirdSound.JUMP:
-				levelUpSound.Play();
+				jumpSound.Play();
 				break;
 			case BirdSound.DEAD:
 				if( !deadSound.isPlaying ) {

@@ -40,24 +40,24 @@ public class Pipes : MonoBehaviour
 		// where it was created, just once.
 		myTransform.localPosition += Vector3.right * PIPE_START_POS_X;	// x 앞에서부터 13.0 시작
 		
-		string props1 = "Pipes_Top_1";
-		string props2 = "Pipes_Bottom_1";
+		string topName = "Pipes_Top_1";
+		string bottomName = "Pipes_Bottom_1";
 		// The child names depend on the type and pipeNumber. For example, a wood object numbered 2
 		// looks for Woods_Top_2.
 		if(isPipe) {
-			props1 = "Pipes_Top_" + pipeNumber;
-			props2 = "Pipes_Bottom_" + pipeNumber;
+			topName = "Pipes_Top_" + pipeNumber;
+			bottomName = "Pipes_Bottom_" + pipeNumber;
 		} else {
-			props1 = "Woods_Top_" + pipeNumber;
-			props2 = "Woods_Bottom_" + pipeNumber;
+			topName = "Woods_Top_" + pipeNumber;
+			bottomName = "Woods_Bottom_" + pipeNumber;
 		}
 		
 		// find Pipes transform
 		Transform[] children = myTransform.GetComponentsInChildren<Transform>();
 		foreach (Transform child in children) {
-			if (child.name == props1) {
+			if (child.name == topName) {
 				topBodyTransform = child;
-			} else if(child.name == props2) {
+			} else if(child.name == bottomName) {
 				bottomBodyTransform = child;
 			}
 		}

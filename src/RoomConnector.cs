@@ -410,18 +410,18 @@ public class RoomConnector : RealTimeMultiplayerListener
 		int n = 0;
 		for ( n=0; n<participantList.Count; n++ )
 		{
-			bool bAdd = false;
+			bool bExist = false;
 			int j;
 			for ( j=0; j<gameInfoList.Count; j++ )
 			{
 				if ( gameInfoList[j].Id.CompareTo(participantList[n].ParticipantId) == 0 )
 				{
-					bAdd = true;
+					bExist = true;
 					break;
 				}
 			}
 
-			if ( bAdd == false )
+			if ( bExist == false )
 			{
 				PlayerGameInfo info = new PlayerGameInfo();
 				info.ToInfoClass(
@@ -597,14 +597,14 @@ public class RoomConnector : RealTimeMultiplayerListener
 		{	
 			// If the sender is not in the list, index 0 is passed on, so the first row is reported
 			// as moved.
-			int howIndex = 0;
+			int senderIndex = 0;
 			int i;
 			for ( i=0; i<gameInfoList.Count; i++ )
 			{
 				if ( gameInfoList[i].Id.CompareTo(senderId) == 0 )
 				{
 					gameInfoList[i].ToInfoClass(msg);
-					howIndex = i;	
+					senderIndex = i;	
 					break;
 				}
 			}
@@ -612,7 +612,7 @@ public class RoomConnector : RealTimeMultiplayerListener
 			// 위치 Send 처리.
 			if ( myGameMgr != null )
 			{
-				myGameMgr.OnRecvGameMessage(headerType, howIndex);
+				myGameMgr.OnRecvGameMessage(headerType, senderIndex);
 			}
 		}
 		else if ( headerType == (int)ePacketType.PIPE )
