@@ -170,8 +170,7 @@ public class PlayerGameInfo
 	/// </summary>
 	public string ToInfoString()
 	{
-		string message = string.Format("{0}|{1}|{2}|{3}|{4}|{5}",Id, name, point, live, touchGameTime, currentY);
-		return message;
+		return string.Format("{0}|{1}|{2}|{3}|{4}|{5}",Id, name, point, live, touchGameTime, currentY);
 	}
 }
 
